@@ -1,0 +1,57 @@
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using Localization;
+
+namespace Updater.Properties
+{
+    [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0"), DebuggerNonUserCode]
+    internal class Resources
+    {
+        private static object resourceMan;
+        private static object resourceCulture;
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal Resources()
+		{
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        internal static System.Resources.ResourceManager ResourceManager
+        {
+        	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        	get
+        	{
+        		if (resourceMan == null)
+        		{
+        			resourceMan = new System.Resources.ResourceManager("Updater.Properties.Resources", typeof(Resources).Assembly);
+        		}
+        		return (System.Resources.ResourceManager)resourceMan;
+        	}
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static global::System.Globalization.CultureInfo Culture()
+		{
+			return (global::System.Globalization.CultureInfo)resourceCulture;
+		}
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static void SetCulture(object value)
+		{
+			resourceCulture = value;
+		}
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static string GetResourceString()
+		{
+			return ResourceManager.GetString(StringTable.GetString(11410), (global::System.Globalization.CultureInfo)resourceCulture);
+		}
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		internal static global::System.Drawing.Icon GetIcon()
+		{
+			return (global::System.Drawing.Icon)ResourceManager.GetObject(StringTable.GetString(11418), (global::System.Globalization.CultureInfo)resourceCulture);
+		}
+	}
+}
