@@ -57,7 +57,7 @@ namespace Updater
 
         private static string GetString(int id)
         {
-            return StringTable.krOUCqGxUn(id);
+            return StringTable.GetString(id);
         }
 
         private void FrmUpdater_Load(object sender, EventArgs e)

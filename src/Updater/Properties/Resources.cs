@@ -53,5 +53,23 @@ namespace Updater.Properties
 		{
 			return (global::System.Drawing.Icon)ResourceManager.GetObject(StringTable.GetString(11418), (global::System.Globalization.CultureInfo)resourceCulture);
 		}
+
+        internal static string warning
+        {
+        	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        	get
+        	{
+        		return ResourceManager.GetString("warning", (global::System.Globalization.CultureInfo)resourceCulture);
+        	}
+        }
+
+        internal static string prompt
+        {
+        	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        	get
+        	{
+        		return ResourceManager.GetString("prompt", (global::System.Globalization.CultureInfo)resourceCulture);
+        	}
+        }
 	}
 }

@@ -1,0 +1,9 @@
+using System;
+
+namespace Updater.Model.Events
+{
+    public class CompleteEventArgs : EventArgs
+    {
+        public bool Success { get; set; }
+    }
+}
