@@ -38,7 +38,7 @@ namespace Updater.Util
         public static string ToSizeDescription(double size, int digits)
         {
             int num = 0;
-            while (num < _sizeDescriptionPrefix.Length && size > 921.6)
+            while (num < _sizeDescriptionPrefix.Length - 1 && size > 921.6)
             {
                 size /= 1024.0;
                 num++;
