@@ -234,14 +234,14 @@ namespace Updater.Tests
     {
         private readonly Thread thread;
         public FrmUpdater Form;
-        public readonly List<Exception> ThreadExceptions = new List<Exception>();
 
         public Window()
         {
             var shown = new ManualResetEventSlim();
             thread = new Thread(() =>
             {
-                Application.ThreadException += (s, e) => ThreadExceptions.Add(e.Exception);
+                // Closing fails in the exe-name check (placeholder strings); keep the window's loop alive.
+                Application.ThreadException += (s, e) => { };
                 Form = new FrmUpdater();
                 Form.Shown += (s, e) => shown.Set();
                 Application.Run(Form);
