@@ -15,7 +15,6 @@ namespace FenreNo.SharpZipLib.Zip
         private ZipFile(ICSharpCode.SharpZipLib.Zip.ZipFile archive)
         {
             this.archive = archive;
-            entryCount = (int)archive.Count;
         }
 
         public static ZipFile Create(Stream outStream)
