@@ -19,7 +19,8 @@ namespace Updater.Tests
             using (var s = new Scenario())
             {
                 s.WriteAppFile("readme.txt", "old");
-                s.AddPackage("readme.txt", UpdateMethod.Always, "new readme");
+                // A stale PackageSize in the manifest gives way to the length the server sends.
+                s.AddPackage("readme.txt", UpdateMethod.Always, "new readme").PackageSize = 9999;
                 s.AddPackage("doc/guide.txt", UpdateMethod.SkipIfExists, "guide v2", password: "secret");
                 s.Manifest.PackagePassword = "secret";
                 s.Publish();
@@ -120,22 +121,18 @@ namespace Updater.Tests
         [Fact]
         public void FailedDownloadIsRetriedThenTheUpdateFails()
         {
-            foreach (var wrongSize in new[] { false, true })
+            using (var s = new Scenario())
             {
-                using (var s = new Scenario())
-                {
-                    s.WriteAppFile("readme.txt", "old");
-                    s.AddPackage("readme.txt", UpdateMethod.Always, "new");
-                    var pkg = s.AddPackage("lost.txt", UpdateMethod.Always, wrongSize ? "new" : null);
-                    pkg.PackageSize += 1;
+                s.WriteAppFile("readme.txt", "old");
+                s.AddPackage("readme.txt", UpdateMethod.Always, "new");
+                var pkg = s.AddPackage("lost.txt", UpdateMethod.Always);
 
-                    var run = s.Start();
+                var run = s.Start();
 
-                    Assert.False(run.Success);
-                    Assert.Equal("更新包下载失败", run.Error.Exception.Message);
-                    Assert.Equal(1 + s.Cmd.MaxRetryDownloadCount, s.Server.Requests.Count(r => r == pkg.PackageName));
-                    Assert.Equal("old", File.ReadAllText(s.AppFile("readme.txt")));
-                }
+                Assert.False(run.Success);
+                Assert.Equal("更新包下载失败", run.Error.Exception.Message);
+                Assert.Equal(1 + s.Cmd.MaxRetryDownloadCount, s.Server.Requests.Count(r => r == pkg.PackageName));
+                Assert.Equal("old", File.ReadAllText(s.AppFile("readme.txt")));
             }
         }
 

@@ -524,7 +524,7 @@ namespace Updater.Update
                     WWebClient tmp = s as WWebClient;
                     var tmpPkg = e.UserState as PackageInfo;
                     tmpPkg.DownloadedSize = e.BytesReceived;
-                    tmpPkg.PackageSize = (tmpPkg.PackageSize <= 0L && e.TotalBytesToReceive > 0L) ? e.TotalBytesToReceive : tmpPkg.PackageSize;
+                    tmpPkg.PackageSize = (e.TotalBytesToReceive > 0L) ? e.TotalBytesToReceive : tmpPkg.PackageSize;
                     float numP = (((tmpPkg.DownloadedSize * 1f) / (tmpPkg.PackageSize * 1f)) * 100f);
                     int tick = Environment.TickCount;
                     if (tick - tmp.Tick >= 1000)
