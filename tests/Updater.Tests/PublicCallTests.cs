@@ -73,12 +73,12 @@ namespace Updater.Tests
         public void ToolkitHandlesPathsHashesVersionsAndFlags()
         {
             var dir = TestFiles.NewDirectory();
-            var file = Path.Combine(dir, "sub", "a b.txt");
+            var file = Path.Combine(dir, "sub", "a b+c.txt");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "abc");
 
             var relative = Toolkit.MakeRelativePath(file, dir.Replace('\\', '/'));
-            Assert.Equal("sub/a b.txt", relative);
+            Assert.Equal("sub/a b+c.txt", relative);
             Assert.Equal(file, Toolkit.MakeAbsolutePath(relative, dir));
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Toolkit.GetFileHash(file));
             Assert.Equal(new Version(1, 0, 0, 0), Toolkit.GetFileVersion(typeof(WUpdater).Assembly.Location));

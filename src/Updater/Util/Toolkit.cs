@@ -21,9 +21,9 @@ namespace Updater.Util
                 dir += Path.DirectorySeparatorChar;
             }
             Uri pathUri = new Uri(path, UriKind.Absolute);
-            return HttpUtility.UrlDecode(new Uri(dir, UriKind.Absolute)
+            return Uri.UnescapeDataString(new Uri(dir, UriKind.Absolute)
                 .MakeRelativeUri(pathUri)
-                .ToString(), Encoding.UTF8);
+                .ToString());
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
