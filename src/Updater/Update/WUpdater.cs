@@ -464,7 +464,7 @@ namespace Updater.Update
             if (this.PackagesToUpdate.Count == 0)
             {
                 Trace.WriteLine("没有更新包需要下载");
-                return false;
+                return true;
             }
             OnReport("下载更新包");
             Trace.WriteLine("开始下载更新包");
@@ -627,7 +627,7 @@ namespace Updater.Update
             if (this.PackagesToUpdate == null || this.PackagesToUpdate.Count == 0)
             {
                 Trace.WriteLine("没有需要更新的文件");
-                return false;
+                return true;
             }
 
             isUpdateErr = false;
