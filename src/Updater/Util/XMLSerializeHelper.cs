@@ -34,7 +34,7 @@ namespace Updater.Util
         public static void XmlSerializeToFile(object objectToSerialize, string fileName)
         {
             FileStream fs = null;
-            Directory.CreateDirectory(Path.GetDirectoryName(fileName));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(fileName)));
             fs = new FileStream(fileName, FileMode.Create);
 
             try {
