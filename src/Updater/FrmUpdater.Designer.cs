@@ -122,7 +122,7 @@ namespace Updater
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = GetString(11274);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmUpdater_FormClosing);
-            this.Load += new System.EventHandler(this.FrmUpdater_Load);
+            this.Shown += new System.EventHandler(this.FrmUpdater_Shown);
             this.ResumeLayout(false);
             this.PerformLayout();
         }

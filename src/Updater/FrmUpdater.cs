@@ -60,7 +60,7 @@ namespace Updater
             return StringTable.GetString(id);
         }
 
-        private void FrmUpdater_Load(object sender, EventArgs e)
+        private void FrmUpdater_Shown(object sender, EventArgs e)
         {
             try
             {
