@@ -3,8 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
-using System.Text;
-using System.Web;
 using Updater.Model;
 
 namespace Updater.Util
