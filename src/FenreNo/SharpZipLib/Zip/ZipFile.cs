@@ -18,8 +18,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// keeps each helper a separate frame in stack traces.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsFileEntry(object b) {{
-				return ((ZipEntry)b).IsFile;
+		internal static bool IsFileEntry(object entry) {{
+				return ((ZipEntry)entry).IsFile;
 			}
 }
 		/// <summary>
@@ -27,20 +27,20 @@ namespace FenreNo.SharpZipLib.Zip
 		/// pass through here before GetCrcValue is read.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void UpdateChecksum(object b, object e, int offset, int count) {{
-				((Crc32)b).Update(((byte[])e), offset, count);
+		internal static void UpdateChecksum(object crc, object buffer, int offset, int count) {{
+				((Crc32)crc).Update(((byte[])buffer), offset, count);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AddTestedBytes(object b, long e) {{
-				((TestStatus)b).AddBytesTested(e);
+		internal static void AddTestedBytes(object status, long count) {{
+				((TestStatus)status).AddBytesTested(count);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int ReadStream(object b, object e, int o, int s) {{
+		internal static int ReadStream(object stream, object buffer, int offset, int count) {{
 				// Stream.Read may return fewer bytes than requested, and returns 0 only at end of
 				// stream. Callers must loop until they have the count they need.
-				return ((Stream)b).Read(((byte[])e), o, s);
+				return ((Stream)stream).Read(((byte[])buffer), offset, count);
 			}
 }
 		/// <summary>
@@ -48,18 +48,18 @@ namespace FenreNo.SharpZipLib.Zip
 		/// equal without any sign extension.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetEntryCrc(object b) {{
-				return ((ZipEntry)b).Crc;
+		internal static long GetEntryCrc(object entry) {{
+				return ((ZipEntry)entry).Crc;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetCrcValue(object b) {{
-				return ((Crc32)b).Value;
+		internal static long GetCrcValue(object crc) {{
+				return ((Crc32)crc).Value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetEntryFlags(object b) {{
-				return ((ZipEntry)b).Flags;
+		internal static int GetEntryFlags(object entry) {{
+				return ((ZipEntry)entry).Flags;
 			}
 }
 		/// <summary>
@@ -67,43 +67,43 @@ namespace FenreNo.SharpZipLib.Zip
 		/// 0xFFFFFFFF.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool LocalHeaderNeedsZip64(object b) {{
-				return ((ZipEntry)b).LocalHeaderRequiresZip64;
+		internal static bool LocalHeaderNeedsZip64(object entry) {{
+				return ((ZipEntry)entry).LocalHeaderRequiresZip64;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void WriteEntryDescriptor(object b, bool e, object o) {{
-				((ArchiveUpdater)b).WriteEntryDescriptor(e, (DescriptorData)o);
+		internal static void WriteEntryDescriptor(object updater, bool zip64, object data) {{
+				((ArchiveUpdater)updater).WriteEntryDescriptor(zip64, (DescriptorData)data);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetDescriptorCrc(object b) {{
-				return ((DescriptorData)b).Crc;
+		internal static long GetDescriptorCrc(object data) {{
+				return ((DescriptorData)data).Crc;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetDescriptorCompressedSize(object b) {{
-				return ((DescriptorData)b).CompressedSize;
+		internal static long GetDescriptorCompressedSize(object data) {{
+				return ((DescriptorData)data).CompressedSize;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetEntrySize(object b) {{
-				return ((ZipEntry)b).Size;
+		internal static long GetEntrySize(object entry) {{
+				return ((ZipEntry)entry).Size;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetDescriptorSize(object b) {{
-				return ((DescriptorData)b).Size;
+		internal static long GetDescriptorSize(object data) {{
+				return ((DescriptorData)data).Size;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetErrorCount(object b) {{
-				return ((TestStatus)b).ErrorCount;
+		internal static int GetErrorCount(object status) {{
+				return ((TestStatus)status).ErrorCount;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetEntryOffset(object b) {{
-				return ((ZipEntry)b).Offset;
+		internal static long GetEntryOffset(object entry) {{
+				return ((ZipEntry)entry).Offset;
 			}
 }
 		/// <summary>
@@ -111,8 +111,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// seek, as does setting Position.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long SeekStream(object b, long e, SeekOrigin o) {{
-				return ((Stream)b).Seek(e, o);
+		internal static long SeekStream(object stream, long offset, SeekOrigin origin) {{
+				return ((Stream)stream).Seek(offset, origin);
 			}
 }
 		/// <summary>
@@ -120,8 +120,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// of data is an error, not a short count.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void ReadFullyFrom(object b, object e) {{
-				StreamUtils.ReadFully(((Stream)b), ((byte[])e));
+		internal static void ReadFullyFrom(object stream, object buffer) {{
+				StreamUtils.ReadFully(((Stream)stream), ((byte[])buffer));
 			}
 }
 		/// <summary>
@@ -129,16 +129,16 @@ namespace FenreNo.SharpZipLib.Zip
 		/// ReadExtraLong and GetExtraReadIndex then work.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool HasExtraField(object b, int headerID) {{
-				return ((ZipExtraData)b).Find(headerID);
+		internal static bool HasExtraField(object extraData, int headerID) {{
+				return ((ZipExtraData)extraData).Find(headerID);
 			}
 }
 		/// <summary>
 		/// Only placeholders {0} and {1} have arguments. Any higher index throws FormatException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object FormatText(object b, object e, object o) {{
-				return string.Format(((string)b), e, o);
+		internal static object FormatText(object format, object arg0, object arg1) {{
+				return string.Format(((string)format), arg0, arg1);
 			}
 }
 		/// <summary>
@@ -146,13 +146,13 @@ namespace FenreNo.SharpZipLib.Zip
 		/// reader must first be positioned on a block by HasExtraField.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long ReadExtraLong(object b) {{
-				return ((ZipExtraData)b).ReadLong();
+		internal static long ReadExtraLong(object extraData) {{
+				return ((ZipExtraData)extraData).ReadLong();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsEntryMethodSupported(object b) {{
-				return ((ZipEntry)b).IsCompressionMethodSupported();
+		internal static bool IsEntryMethodSupported(object entry) {{
+				return ((ZipEntry)entry).IsCompressionMethodSupported();
 			}
 }
 		/// <summary>
@@ -160,18 +160,18 @@ namespace FenreNo.SharpZipLib.Zip
 		/// used, so the same flags must be passed as when encoding.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object DecodeEntryName(int flags, object b) {{
-				return ZipConstants.ConvertToStringExt(flags, ((byte[])b));
+		internal static object DecodeEntryName(int flags, object data) {{
+				return ZipConstants.ConvertToStringExt(flags, ((byte[])data));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsDirectoryEntry(object b) {{
-				return ((ZipEntry)b).IsDirectory;
+		internal static bool IsDirectoryEntry(object entry) {{
+				return ((ZipEntry)entry).IsDirectory;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsValidEntryName(object b, bool relaxed) {{
-				return ZipNameTransform.IsValidName(((string)b), relaxed);
+		internal static bool IsValidEntryName(object name, bool relaxed) {{
+				return ZipNameTransform.IsValidName(((string)name), relaxed);
 			}
 }
 		/// <summary>
@@ -180,18 +180,18 @@ namespace FenreNo.SharpZipLib.Zip
 		/// need one call apiece.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void ExitLock(object b) {{
-				System.Threading.Monitor.Exit(b);
+		internal static void ExitLock(object lockObject) {{
+				System.Threading.Monitor.Exit(lockObject);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetFactoryNameTransform(object b) {{
-				return ((IEntryFactory)b).NameTransform;
+		internal static object GetFactoryNameTransform(object factory) {{
+				return ((IEntryFactory)factory).NameTransform;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetFactoryNameTransform(object b, object e) {{
-				((IEntryFactory)b).NameTransform = ((INameTransform)e);
+		internal static void SetFactoryNameTransform(object factory, object transform) {{
+				((IEntryFactory)factory).NameTransform = ((INameTransform)transform);
 			}
 }
 		/// <summary>
@@ -199,8 +199,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// Count.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int AppendItem(object b, object e) {{
-				return ((ArrayList)b).Add(e);
+		internal static int AppendItem(object list, object item) {{
+				return ((ArrayList)list).Add(item);
 			}
 }
 		/// <summary>
@@ -208,56 +208,56 @@ namespace FenreNo.SharpZipLib.Zip
 		/// ArgumentNullException for a null key. Check with HasKey first if duplicates can occur.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AddKeyValue(object b, object e, object o) {{
-				((Hashtable)b).Add(e, o);
+		internal static void AddKeyValue(object table, object key, object value) {{
+				((Hashtable)table).Add(key, value);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetItemCount(object b) {{
-				return ((ArrayList)b).Count;
+		internal static int GetItemCount(object list) {{
+				return ((ArrayList)list).Count;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void ClearTable(object b) {{
-				((Hashtable)b).Clear();
+		internal static void ClearTable(object table) {{
+				((Hashtable)table).Clear();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object ReadCursorCurrent(object b) {{
-				return ((EntryCursor)b).ReadCurrent();
+		internal static object ReadCursorCurrent(object cursor) {{
+				return ((EntryCursor)cursor).ReadCurrent();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void WriteLocalHeaderData(object b, long e, long o, long s, object @as) {{
-				((ArchiveUpdater)b).WriteLocalHeaderData(e, o, s, ((byte[])@as));
+		internal static void WriteLocalHeaderData(object updater, long crc, long compressedSize, long size, object name) {{
+				((ArchiveUpdater)updater).WriteLocalHeaderData(crc, compressedSize, size, ((byte[])name));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void DisposeStream(object b) {{
-				((IDisposable)b).Dispose();
+		internal static void DisposeStream(object stream) {{
+				((IDisposable)stream).Dispose();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetCursorCount(object b) {{
-				return ((EntryCursor)b).GetCount();
+		internal static int GetCursorCount(object cursor) {{
+				return ((EntryCursor)cursor).GetCount();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object OpenStreamHandle(object b) {{
-				return ((StreamHandle)b).Open();
+		internal static object OpenStreamHandle(object handle) {{
+				return ((StreamHandle)handle).Open();
 			}
 }
 		/// <summary>
 		/// Index must be in 0 to Count-1. Any other value throws ArgumentOutOfRangeException.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetItemAt(object b, int e) {{
-				return ((ArrayList)b)[e];
+		internal static object GetItemAt(object list, int index) {{
+				return ((ArrayList)list)[index];
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetItemAt(object b, int e, object o) {{
-				((ArrayList)b)[e] = o;
+		internal static void SetItemAt(object list, int index, object item) {{
+				((ArrayList)list)[index] = item;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -266,82 +266,82 @@ namespace FenreNo.SharpZipLib.Zip
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CreateFileEntry(object b, object e) {{
-				return ((IEntryFactory)b).MakeFileEntry(((string)e));
+		internal static object CreateFileEntry(object factory, object fileName) {{
+				return ((IEntryFactory)factory).MakeFileEntry(((string)fileName));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetUnicodeFlag(object b, bool value) {{
-				((ZipEntry)b).IsUnicodeText = value;
+		internal static void SetUnicodeFlag(object entry, bool value) {{
+				((ZipEntry)entry).IsUnicodeText = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetCompressionMethod(object b, CompressionMethod value) {{
-				((ZipEntry)b).CompressionMethod = value;
+		internal static void SetCompressionMethod(object entry, CompressionMethod value) {{
+				((ZipEntry)entry).CompressionMethod = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CreateFileEntryWithMode(object b, object e, bool useFileSystem) {{
-				return ((IEntryFactory)b).MakeFileEntry(((string)e), useFileSystem);
+		internal static object CreateFileEntryWithMode(object factory, object fileName, bool useFileSystem) {{
+				return ((IEntryFactory)factory).MakeFileEntry(((string)fileName), useFileSystem);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CreateDirectoryEntry(object b, object e) {{
-				return ((IEntryFactory)b).MakeDirectoryEntry(((string)e));
+		internal static object CreateDirectoryEntry(object factory, object directoryName) {{
+				return ((IEntryFactory)factory).MakeDirectoryEntry(((string)directoryName));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void WriteStreamByte(object b, byte e) {{
-				((Stream)b).WriteByte(e);
+		internal static void WriteStreamByte(object stream, byte value) {{
+				((Stream)stream).WriteByte(value);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetStreamWrapper(object b) {{
-				return ((StreamHandle)b).GetWrapper();
+		internal static object GetStreamWrapper(object handle) {{
+				return ((StreamHandle)handle).GetWrapper();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetStreamPosition(object b) {{
-				return ((Stream)b).Position;
+		internal static long GetStreamPosition(object stream) {{
+				return ((Stream)stream).Position;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetEntryOffset(object b, long value) {{
-				((ZipEntry)b).Offset = value;
+		internal static void SetEntryOffset(object entry, long value) {{
+				((ZipEntry)entry).Offset = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static EntryIndex GetHandleEntryIndex(object b) {
-			return ((StreamHandle)b).GetEntryIndex();
+		private static EntryIndex GetHandleEntryIndex(object handle) {
+			return ((StreamHandle)handle).GetEntryIndex();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetCompressedSize(object b, long value) {{
-				((ZipEntry)b).CompressedSize = value;
+		internal static void SetCompressedSize(object entry, long value) {{
+				((ZipEntry)entry).CompressedSize = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetEntryCrc(object b, long value) {{
-				((ZipEntry)b).Crc = value;
+		internal static void SetEntryCrc(object entry, long value) {{
+				((ZipEntry)entry).Crc = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetEntryFlags(object b, int value) {{
-				((ZipEntry)b).Flags = value;
+		internal static void SetEntryFlags(object entry, int value) {{
+				((ZipEntry)entry).Flags = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetIsCrypted(object b, bool value) {{
-				((ZipEntry)b).IsCrypted = value;
+		internal static void SetIsCrypted(object entry, bool value) {{
+				((ZipEntry)entry).IsCrypted = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void ForceEntryZip64(object b) {{
-				((ZipEntry)b).ForceZip64();
+		internal static void ForceEntryZip64(object entry) {{
+				((ZipEntry)entry).ForceZip64();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetEntryVersion(object b) {{
-				return ((ZipEntry)b).Version;
+		internal static int GetEntryVersion(object entry) {{
+				return ((ZipEntry)entry).Version;
 			}
 }
 		/// <summary>
@@ -349,33 +349,33 @@ namespace FenreNo.SharpZipLib.Zip
 		/// 16 bits. Seconds have 2-second resolution.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetDosTime(object b) {{
-				return ((ZipEntry)b).DosTime;
+		internal static long GetDosTime(object entry) {{
+				return ((ZipEntry)entry).DosTime;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool HasEntryCrc(object b) {{
-				return ((ZipEntry)b).HasCrc;
+		internal static bool HasEntryCrc(object entry) {{
+				return ((ZipEntry)entry).HasCrc;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetStreamOffset(object b, long e) {{
-				((StreamHandle)b).SetOffset(e);
+		internal static void SetStreamOffset(object handle, long offset) {{
+				((StreamHandle)handle).SetOffset(offset);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetHandleLength(object b, long e) {{
-				((StreamHandle)b).SetLength(e);
+		internal static void SetHandleLength(object handle, long length) {{
+				((StreamHandle)handle).SetLength(length);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object EncodeEntryName(int flags, object b) {{
-				return ZipConstants.ConvertToArray(flags, ((string)b));
+		internal static object EncodeEntryName(int flags, object name) {{
+				return ZipConstants.ConvertToArray(flags, ((string)name));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetExtraData(object b) {{
-				return ((ZipEntry)b).ExtraData;
+		internal static object GetExtraData(object entry) {{
+				return ((ZipEntry)entry).ExtraData;
 			}
 }
 		/// <summary>
@@ -383,8 +383,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// AppendExtraField. For this reason the tag comes last.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void BeginExtraEntry(object b) {{
-				((ZipExtraData)b).StartNewEntry();
+		internal static void BeginExtraEntry(object extraData) {{
+				((ZipExtraData)extraData).StartNewEntry();
 			}
 }
 		/// <summary>
@@ -392,58 +392,58 @@ namespace FenreNo.SharpZipLib.Zip
 		/// 08 07 06 05 04 03 02 01.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AppendExtraLong(object b, long toAdd) {{
-				((ZipExtraData)b).AddLeLong(toAdd);
+		internal static void AppendExtraLong(object extraData, long toAdd) {{
+				((ZipExtraData)extraData).AddLeLong(toAdd);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AppendExtraField(object b, int headerID) {{
-				((ZipExtraData)b).AddNewEntry(headerID);
+		internal static void AppendExtraField(object extraData, int headerID) {{
+				((ZipExtraData)extraData).AddNewEntry(headerID);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool RemoveExtraField(object b, int headerID) {{
-				return ((ZipExtraData)b).Delete(headerID);
+		internal static bool RemoveExtraField(object extraData, int headerID) {{
+				return ((ZipExtraData)extraData).Delete(headerID);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetExtraEntryData(object b) {{
-				return ((ZipExtraData)b).GetEntryData();
+		internal static object GetExtraEntryData(object extraData) {{
+				return ((ZipExtraData)extraData).GetEntryData();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetExtraData(object b, object e) {{
-				((ZipEntry)b).ExtraData = ((byte[])e);
+		internal static void SetExtraData(object entry, object extraData) {{
+				((ZipEntry)entry).ExtraData = ((byte[])extraData);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void WriteStreamBytes(object b, object e, int o, int s) {{
-				((Stream)b).Write(((byte[])e), o, s);
+		internal static void WriteStreamBytes(object stream, object buffer, int offset, int count) {{
+				((Stream)stream).Write(((byte[])buffer), offset, count);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetExtraReadIndex(object b) {{
-				return ((ZipExtraData)b).CurrentReadIndex;
+		internal static int GetExtraReadIndex(object extraData) {{
+				return ((ZipExtraData)extraData).CurrentReadIndex;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool IsEntryZip64Forced(object b) {{
-				return ((ZipEntry)b).IsZip64Forced();
+		internal static bool IsEntryZip64Forced(object entry) {{
+				return ((ZipEntry)entry).IsZip64Forced();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool CentralHeaderNeedsZip64(object b) {{
-				return ((ZipEntry)b).CentralHeaderRequiresZip64;
+		internal static bool CentralHeaderNeedsZip64(object entry) {{
+				return ((ZipEntry)entry).CentralHeaderRequiresZip64;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetEntryComment(object b) {{
-				return ((ZipEntry)b).Comment;
+		internal static object GetEntryComment(object entry) {{
+				return ((ZipEntry)entry).Comment;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetExternalAttributes(object b) {{
-				return ((ZipEntry)b).ExternalFileAttributes;
+		internal static int GetExternalAttributes(object entry) {{
+				return ((ZipEntry)entry).ExternalFileAttributes;
 			}
 }
 		/// <summary>
@@ -456,41 +456,41 @@ namespace FenreNo.SharpZipLib.Zip
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object EncodeText(object b, object e) {{
-				return ((Encoding)b).GetBytes(((string)e));
+		internal static object EncodeText(object encoding, object text) {{
+				return ((Encoding)encoding).GetBytes(((string)text));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void DisposeArchiveStorage(object b) {{
-				((IArchiveStorage)b).Dispose();
+		internal static void DisposeArchiveStorage(object storage) {{
+				((IArchiveStorage)storage).Dispose();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object TransformFileName(object b, object e) {{
-				return ((INameTransform)b).TransformFile(((string)e));
+		internal static object TransformFileName(object transform, object name) {{
+				return ((INameTransform)transform).TransformFile(((string)name));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object TransformDirectoryName(object b, object e) {{
-				return ((INameTransform)b).TransformDirectory(((string)e));
+		internal static object TransformDirectoryName(object transform, object name) {{
+				return ((INameTransform)transform).TransformDirectory(((string)name));
 			}
 }
 		/// <summary>
 		/// For example, 4096 and 100 give 100.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetSmallerValue(int b, int e) {{
-				return Math.Min(b, e);
+		internal static int GetSmallerValue(int first, int second) {{
+				return Math.Min(first, second);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetStreamPosition(object b, long e) {{
-				((Stream)b).Position = e;
+		internal static void SetStreamPosition(object stream, long position) {{
+				((Stream)stream).Position = position;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool HasKey(object b, object e) {{
-				return ((Hashtable)b).ContainsKey(e);
+		internal static bool HasKey(object table, object key) {{
+				return ((Hashtable)table).ContainsKey(key);
 			}
 }
 		/// <summary>
@@ -498,8 +498,8 @@ namespace FenreNo.SharpZipLib.Zip
 		/// when a stored null must be told apart from an absent key.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetValueByKey(object b, object e) {{
-				return ((Hashtable)b)[e];
+		internal static object GetValueByKey(object table, object key) {{
+				return ((Hashtable)table)[key];
 			}
 }
 		/// <summary>
@@ -507,89 +507,89 @@ namespace FenreNo.SharpZipLib.Zip
 		/// it to false to keep that stream open for later writes.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetStreamOwnership(object b, bool value) {{
-				((Compression.Streams.DeflaterOutputStream)b).IsStreamOwner = value;
+		internal static void SetStreamOwnership(object stream, bool value) {{
+				((Compression.Streams.DeflaterOutputStream)stream).IsStreamOwner = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetOutputStream(object b) {
-			return ((StreamHandle)b).GetOutputStream();
+		internal static object GetOutputStream(object handle) {
+			return ((StreamHandle)handle).GetOutputStream();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetInputStream(object b) {
-			return ((StreamHandle)b).GetInputStream();
+		internal static object GetInputStream(object handle) {
+			return ((StreamHandle)handle).GetInputStream();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetDynamicSource(object b, object e, object o) {{
-				return ((IDynamicDataSource)b).GetSource(((ZipEntry)e), ((string)o));
+		internal static object GetDynamicSource(object source, object entry, object name) {{
+				return ((IDynamicDataSource)source).GetSource(((ZipEntry)entry), ((string)name));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetEntrySize(object b, long value) {{
-				((ZipEntry)b).Size = value;
+		internal static void SetEntrySize(object entry, long value) {{
+				((ZipEntry)entry).Size = value;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void AddStreamHandle(object b, object e) {{
-				((ZipFile)b).AddHandle(((StreamHandle)e));
+		internal static void AddStreamHandle(object zipFile, object handle) {{
+				((ZipFile)zipFile).AddHandle(((StreamHandle)handle));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object FindEntryByName(object b, object e) {{
-				return ((ZipFile)b).FindExistingEntry(((ZipEntry)e));
+		internal static object FindEntryByName(object zipFile, object entry) {{
+				return ((ZipFile)zipFile).FindExistingEntry(((ZipEntry)entry));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetUpdateIndex(object b, object e) {
-			return ((ArchiveUpdater)b).GetUpdateIndex((ZipEntry)e);
+		internal static int GetUpdateIndex(object updater, object entry) {
+			return ((ArchiveUpdater)updater).GetUpdateIndex((ZipEntry)entry);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static FileUpdateMode GetUpdateMode(object b) {{
-				return ((IArchiveStorage)b).UpdateMode;
+		internal static FileUpdateMode GetUpdateMode(object storage) {{
+				return ((IArchiveStorage)storage).UpdateMode;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CreateTemporaryCopy(object b, object e) {{
-				return ((IArchiveStorage)b).MakeTemporaryCopy(((Stream)e));
+		internal static object CreateTemporaryCopy(object storage, object stream) {{
+				return ((IArchiveStorage)storage).MakeTemporaryCopy(((Stream)stream));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetUpdateDirty(object b, bool e) {{
-				((ArchiveUpdater)b).SetUpdateDirty(e);
+		internal static void SetUpdateDirty(object updater, bool value) {{
+				((ArchiveUpdater)updater).SetUpdateDirty(value);
 			}
 }
 		/// <summary>
 		/// Close calls Dispose, so calling both on one stream is redundant.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void CloseStream(object b) {{
-				((Stream)b).Close();
+		internal static void CloseStream(object stream) {{
+				((Stream)stream).Close();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object OpenDirectUpdate(object b, object e) {{
-				return ((IArchiveStorage)b).OpenForDirectUpdate(((Stream)e));
+		internal static object OpenDirectUpdate(object storage, object stream) {{
+				return ((IArchiveStorage)storage).OpenForDirectUpdate(((Stream)stream));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long ReadUpdateData(object b, int e, long o, int s, int @as) {
-			return ((ArchiveUpdater)b).ReadUpdateData(e, o, s, @as);
+		internal static long ReadUpdateData(object updater, int updateIndex, long offset, int count, int bufferSize) {
+			return ((ArchiveUpdater)updater).ReadUpdateData(updateIndex, offset, count, bufferSize);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SkipUpdateBytes(object b, int e) {
-			((ArchiveUpdater)b).SkipUpdateBytes(e);
+		internal static void SkipUpdateBytes(object updater, int count) {
+			((ArchiveUpdater)updater).SkipUpdateBytes(count);
 		}
 		/// <summary>
 		/// Shortens or extends the stream. Data past the new length is lost.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetStreamLength(object b, long e) {{
-				((Stream)b).SetLength(e);
+		internal static void SetStreamLength(object stream, long length) {{
+				((Stream)stream).SetLength(length);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object FinalizeTemporaryArchive(object b) {{
-				return ((IArchiveStorage)b).ConvertTemporaryToFinal();
+		internal static object FinalizeTemporaryArchive(object storage) {{
+				return ((IArchiveStorage)storage).ConvertTemporaryToFinal();
 			}
 }
 		/// <summary>
@@ -597,23 +597,23 @@ namespace FenreNo.SharpZipLib.Zip
 		/// comparer falls back to each item's IComparable.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SortItems(object b, object e) {{
-				((ArrayList)b).Sort(((IComparer)e));
+		internal static void SortItems(object list, object comparer) {{
+				((ArrayList)list).Sort(((IComparer)comparer));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetTemporaryStream(object b) {{
-				return ((IArchiveStorage)b).GetTemporaryOutput();
+		internal static object GetTemporaryStream(object storage) {{
+				return ((IArchiveStorage)storage).GetTemporaryOutput();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CreateArchiveFromStream(object b) {{
-				return ZipFile.Create((Stream)b);
+		internal static object CreateArchiveFromStream(object stream) {{
+				return ZipFile.Create((Stream)stream);
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetUseZip64(object b, UseZip64 value) {{
-				((ZipFile)b).UseZip64 = value;
+		internal static void SetUseZip64(object zipFile, UseZip64 value) {{
+				((ZipFile)zipFile).UseZip64 = value;
 			}
 }
 		/// <summary>
@@ -621,18 +621,18 @@ namespace FenreNo.SharpZipLib.Zip
 		/// references the elements are shared with the original.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object CloneArray(object b) {{
-				return ((Array)b).Clone();
+		internal static object CloneArray(object array) {{
+				return ((Array)array).Clone();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void ApplyEntryBytes(object b, object e) {{
-				((ZipFile)b).ApplyBytes(((byte[])e));
+		internal static void ApplyEntryBytes(object zipFile, object bytes) {{
+				((ZipFile)zipFile).ApplyBytes(((byte[])bytes));
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetItemEnumerator(object b) {{
-				return ((ArrayList)b).GetEnumerator();
+		internal static object GetItemEnumerator(object list) {{
+				return ((ArrayList)list).GetEnumerator();
 			}
 }
 		/// <summary>
@@ -641,29 +641,29 @@ namespace FenreNo.SharpZipLib.Zip
 		/// enumeration.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static object GetEnumeratorCurrent(object b) {{
-				return ((IEnumerator)b).Current;
+		internal static object GetEnumeratorCurrent(object enumerator) {{
+				return ((IEnumerator)enumerator).Current;
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static bool MoveEnumeratorNext(object b) {{
-				return ((IEnumerator)b).MoveNext();
+		internal static bool MoveEnumeratorNext(object enumerator) {{
+				return ((IEnumerator)enumerator).MoveNext();
 			}
 }
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static int GetEntryPosition(object b, object e) {
-			return ((ZipFile)b).IndexOfEntry((ZipEntry)e);
+		internal static int GetEntryPosition(object zipFile, object entry) {
+			return ((ZipFile)zipFile).IndexOfEntry((ZipEntry)entry);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetHandleSize(object b) {
-			return ((StreamHandle)b).GetSize();
+		internal static long GetHandleSize(object handle) {
+			return ((StreamHandle)handle).GetSize();
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static void SetEntryCount(object b, int e) {
-			((ZipFile)b).UpdateEntryCount(e);
+		internal static void SetEntryCount(object zipFile, int count) {
+			((ZipFile)zipFile).UpdateEntryCount(count);
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		internal static long GetHandleOffset(object b) {
-			return ((StreamHandle)b).GetOffset();
+		internal static long GetHandleOffset(object handle) {
+			return ((StreamHandle)handle).GetOffset();
 		}
 	}}
