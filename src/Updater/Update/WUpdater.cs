@@ -235,15 +235,15 @@ namespace Updater.Update
             if (BitConverter.ToInt32(xmlData, 0) != 0x6D783F3C && BitConverter.ToInt32(xmlData, 0) != 0x3CBFBBEF)
             {
                 Trace.WriteLine("远程配置文件已压缩,解压");
-                xmlData = (byte[])Toolkit.GzipDecompress(xmlData);
+                xmlData = Toolkit.GzipDecompress(xmlData);
             }
             this.context.UpdateInfoTextContent = Encoding.UTF8.GetString(xmlData);
             this.context.UpdateInfo = XMLSerializeHelper.XmlDeserializeFromString<UpdateInfo>(this.context.UpdateInfoTextContent);
 
             try
             {
-                byte[] o = Convert.FromBase64String(this.context.UpdateInfo.Description);
-                this.context.UpdateInfo.Description = Encoding.UTF8.GetString(o);
+                byte[] bytes = Convert.FromBase64String(this.context.UpdateInfo.Description);
+                this.context.UpdateInfo.Description = Encoding.UTF8.GetString(bytes);
             }
             catch (Exception e)
             {
@@ -460,7 +460,6 @@ namespace Updater.Update
         private bool DownloadFiles()
         {
             int total;
-            WWebClient WClient;
             if (this.PackagesToUpdate.Count == 0)
             {
                 Trace.WriteLine("没有更新包需要下载");
@@ -471,15 +470,15 @@ namespace Updater.Update
 
             var hasError = false;
             int threadCount = Math.Max(1, this.Context.MultipleDownloadCount);
-            List<WWebClient> wCs = new List<WWebClient>(threadCount);
+            List<WWebClient> webClients = new List<WWebClient>(threadCount);
             AutoResetEvent evt = new AutoResetEvent(false);
             total = this.PackagesToUpdate.Count;
             hasError = false;
             Trace.WriteLine("使用" + threadCount + "个下载线程");
             for (int i = 0; i < threadCount; i++)
             {
-                WClient = (WWebClient)this.Context.CreateWebClient();
-                WClient.DownloadFileCompleted += (s, e) =>
+                WWebClient webClient = this.Context.CreateWebClient();
+                webClient.DownloadFileCompleted += (s, e) =>
                 {
                     var pkg = e.UserState as PackageInfo;
                     WWebClient wc = s as WWebClient;
@@ -519,21 +518,21 @@ namespace Updater.Update
                         evt.Set();
                     }
                 };
-                WClient.DownloadProgressChanged += (s, e) =>
+                webClient.DownloadProgressChanged += (s, e) =>
                 {
                     WWebClient tmp = s as WWebClient;
                     var tmpPkg = e.UserState as PackageInfo;
                     tmpPkg.DownloadedSize = e.BytesReceived;
                     tmpPkg.PackageSize = (e.TotalBytesToReceive > 0L) ? e.TotalBytesToReceive : tmpPkg.PackageSize;
-                    float numP = (((tmpPkg.DownloadedSize * 1f) / (tmpPkg.PackageSize * 1f)) * 100f);
+                    float percent = (((tmpPkg.DownloadedSize * 1f) / (tmpPkg.PackageSize * 1f)) * 100f);
                     int tick = Environment.TickCount;
                     if (tick - tmp.Tick >= 1000)
                     {
                         tmp.Tick = tick;
-                        this.OnReport(string.Format("下载文件{0} Of {1}, {2}, {3}%", tmpPkg.Id, total, tmpPkg.FilePath, numP), 0, 0);
+                        this.OnReport(string.Format("下载文件{0} Of {1}, {2}, {3}%", tmpPkg.Id, total, tmpPkg.FilePath, percent), 0, 0);
                     }
                 };
-                wCs.Add(WClient);
+                webClients.Add(webClient);
             }
 
             while (!hasError)
@@ -542,7 +541,7 @@ namespace Updater.Update
                 lock (this.PackagesToUpdate)
                 {
                     WWebClient freeClient;
-                    while ((freeClient = wCs.Find(x => x.IsFree)) != null)
+                    while ((freeClient = webClients.Find(x => x.IsFree)) != null)
                     {
                         var pkg = this.PackagesToUpdate.Find(x => !x.IsDownloading && !x.IsDownloaded);
                         if (pkg == null)
@@ -571,13 +570,13 @@ namespace Updater.Update
                 if (hasError)
                 {
                     Trace.WriteLine("下载出错,取消所有下载");
-                    wCs.ForEach(x => x.CancelAsync());
+                    webClients.ForEach(x => x.CancelAsync());
                 }
                 bool busy;
                 lock (this.PackagesToUpdate)
                 {
                     Trace.WriteLine("检查所有文件下载状态");
-                    busy = wCs.FindIndex(x => !x.IsFree) != -1;
+                    busy = webClients.FindIndex(x => !x.IsFree) != -1;
                 }
                 if (!busy)
                 {
