@@ -8,8 +8,8 @@ namespace Updater.Properties
     [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0"), DebuggerNonUserCode]
     internal class Resources
     {
-        private static object resourceMan;
-        private static object resourceCulture;
+        private static System.Resources.ResourceManager resourceMan;
+        private static global::System.Globalization.CultureInfo resourceCulture;
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal Resources()
@@ -26,18 +26,18 @@ namespace Updater.Properties
         		{
         			resourceMan = new System.Resources.ResourceManager("Updater.Properties.Resources", typeof(Resources).Assembly);
         		}
-        		return (System.Resources.ResourceManager)resourceMan;
+        		return resourceMan;
         	}
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static global::System.Globalization.CultureInfo Culture()
 		{
-			return (global::System.Globalization.CultureInfo)resourceCulture;
+			return resourceCulture;
 		}
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		internal static void SetCulture(object value)
+		internal static void SetCulture(global::System.Globalization.CultureInfo value)
 		{
 			resourceCulture = value;
 		}
@@ -45,13 +45,13 @@ namespace Updater.Properties
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static string GetResourceString()
 		{
-			return ResourceManager.GetString(StringTable.GetString(11410), (global::System.Globalization.CultureInfo)resourceCulture);
+			return ResourceManager.GetString(StringTable.GetString(11410), resourceCulture);
 		}
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		internal static global::System.Drawing.Icon GetIcon()
 		{
-			return (global::System.Drawing.Icon)ResourceManager.GetObject(StringTable.GetString(11418), (global::System.Globalization.CultureInfo)resourceCulture);
+			return (global::System.Drawing.Icon)ResourceManager.GetObject(StringTable.GetString(11418), resourceCulture);
 		}
 
         internal static string warning
@@ -59,7 +59,7 @@ namespace Updater.Properties
         	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         	get
         	{
-        		return ResourceManager.GetString("warning", (global::System.Globalization.CultureInfo)resourceCulture);
+        		return ResourceManager.GetString("warning", resourceCulture);
         	}
         }
 
@@ -68,7 +68,7 @@ namespace Updater.Properties
         	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         	get
         	{
-        		return ResourceManager.GetString("prompt", (global::System.Globalization.CultureInfo)resourceCulture);
+        		return ResourceManager.GetString("prompt", resourceCulture);
         	}
         }
 	}
