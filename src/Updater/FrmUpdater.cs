@@ -11,7 +11,7 @@ namespace Updater
 {
     public partial class FrmUpdater : Form
     {
-        private bool isError;
+        private bool canClose;
 
         public FrmUpdater()
         {
@@ -36,7 +36,7 @@ namespace Updater
             }));
             WUpdater.Instance.Complete += (b, e) => this.Invoke(new Action(() =>
             {
-                this.isError = true;
+                this.canClose = true;
                 if (e.Success)
                 {
                     this.btnUpdate.Enabled = true;
@@ -47,7 +47,7 @@ namespace Updater
 
             WUpdater.Instance.Error += (b, e) => this.Invoke(new Action(() =>
             {
-                this.isError = true;
+                this.canClose = true;
                 MessageBox.Show(e.Msg, Properties.Resources.warning, MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 this.Close();
             }));
@@ -69,14 +69,14 @@ namespace Updater
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, Properties.Resources.warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                this.isError = true;
+                this.canClose = true;
                 this.Close();
             }
         }
 
         private void FrmUpdater_FormClosing(object sender, FormClosingEventArgs e)
         {
-            if (!isError)
+            if (!canClose)
             {
                 MessageBox.Show(Properties.Resources.prompt, Properties.Resources.warning, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 e.Cancel = true;
